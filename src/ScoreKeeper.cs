@@ -6,10 +6,9 @@ using UnityEngine.UI;
 public class ScoreKeeper : MonoBehaviour {
 
     /// <summary>
-    /// One entry per player, indexed by playerNumber - 1; the capacity 4 does not add entries, so
-    /// the list must be filled in the Inspector.
+    /// One entry per player, indexed by playerNumber - 1.
     /// </summary>
-    public List<int> playerScores = new List<int>(4);
+    public List<int> playerScores = new List<int> { 0, 0, 0, 0 };
     List<int> oldScores = new List<int>(4);
     bool gameEnd;
 
