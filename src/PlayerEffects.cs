@@ -219,11 +219,11 @@ public class PlayerEffects: MonoBehaviour {
     }
 
     /// <summary>
-    /// The pos argument is not applied to the created source, which plays at the origin. The object
-    /// is destroyed once the clip length has passed.
+    /// Plays the clip from a new object at pos, which is destroyed once the clip length has passed.
     /// </summary>
     public static void PlayClipAtPoint(AudioClip clip, Vector2 pos, float volume) {
         GameObject gameObject = new GameObject(clip.name);
+        gameObject.transform.position = pos;
         AudioSource source = gameObject.AddComponent<AudioSource>();
         source.volume = volume;
         source.clip = clip;
