@@ -11,12 +11,12 @@ namespace UnityEngine
         public static Camera main =>
             Host.objects.Where(o => o.tag == "MainCamera").Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 
-        /// <summary>A perspective projection with a vertical field of view of 60 degrees.</summary>
+        /// <summary>A perspective projection with a vertical field of view of 60 degrees on a 1280 × 720 screen.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float halfHeight = position.z * MathF.Tan(MathF.PI / 6);
-            float halfWidth = halfHeight * Host.screenWidth / Host.screenHeight;
-            var local = new Vector3((position.x / Host.screenWidth * 2 - 1) * halfWidth, (position.y / Host.screenHeight * 2 - 1) * halfHeight, position.z);
+            float halfWidth = halfHeight * Host.ScreenWidth / Host.ScreenHeight;
+            var local = new Vector3((position.x / Host.ScreenWidth * 2 - 1) * halfWidth, (position.y / Host.ScreenHeight * 2 - 1) * halfHeight, position.z);
             return transform.position + transform.rotation * local;
         }
     }
