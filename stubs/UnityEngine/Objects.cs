@@ -37,8 +37,7 @@ namespace UnityEngine
             return (T)(Object)clone;
         }
 
-        public static T FindObjectOfType<T>() where T : Object =>
-            Host.objects.SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => Host.Components<T>().FirstOrDefault();
     }
 
     public sealed class GameObject : Object
@@ -115,13 +114,19 @@ namespace UnityEngine
 
         internal void Awake()
         {
-            foreach (Component component in components.ToArray())
-            {
-                Host.Send(component, "Awake");
-            }
+            Tell("Awake");
             foreach (Transform child in transform.children.ToArray())
             {
                 child.gameObject.Awake();
+            }
+        }
+
+        /// <summary>Sends a message to each of this object's behaviours.</summary>
+        internal void Tell(string message, params object[] args)
+        {
+            foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList())
+            {
+                Host.Send(behaviour, message, args);
             }
         }
     }

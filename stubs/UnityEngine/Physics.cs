@@ -130,9 +130,6 @@ namespace UnityEngine
         static Dictionary<(BoxCollider2D, BoxCollider2D), Vector2> touching = new Dictionary<(BoxCollider2D, BoxCollider2D), Vector2>();
         static readonly HashSet<GameObject> hovered = new HashSet<GameObject>();
 
-        static List<T> All<T>() where T : Component =>
-            Host.objects.Select(o => o.GetComponent<T>()).Where(c => c != null).ToList();
-
         static Rigidbody2D Dynamic(BoxCollider2D box)
         {
             Rigidbody2D body = box.GetComponent<Rigidbody2D>();
@@ -141,10 +138,10 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            All<Rigidbody2D>().ForEach(b => b.Step(Host.FixedStep));
-            All<Rigidbody>().ForEach(b => b.Step(Host.FixedStep));
+            Host.Components<Rigidbody2D>().ForEach(b => b.Step(Host.FixedStep));
+            Host.Components<Rigidbody>().ForEach(b => b.Step(Host.FixedStep));
 
-            List<BoxCollider2D> boxes = All<BoxCollider2D>();
+            List<BoxCollider2D> boxes = Host.Components<BoxCollider2D>();
             var now = new Dictionary<(BoxCollider2D, BoxCollider2D), Vector2>();
             for (int i = 0; i < boxes.Count; i++)
             {
@@ -199,8 +196,8 @@ namespace UnityEngine
 
         static void Collide((BoxCollider2D a, BoxCollider2D b) pair, string message, Vector2 point)
         {
-            Tell(pair.a.gameObject, message, Contact(pair.b, point));
-            Tell(pair.b.gameObject, message, Contact(pair.a, point));
+            pair.a.gameObject.Tell(message, Contact(pair.b, point));
+            pair.b.gameObject.Tell(message, Contact(pair.a, point));
         }
 
         static Collision2D Contact(BoxCollider2D other, Vector2 point) => new Collision2D
@@ -210,14 +207,6 @@ namespace UnityEngine
             contacts = new[] { new ContactPoint2D { point = point } }
         };
 
-        static void Tell(GameObject target, string message, params object[] args)
-        {
-            foreach (MonoBehaviour behaviour in target.components.OfType<MonoBehaviour>().ToList())
-            {
-                Host.Send(behaviour, message, args);
-            }
-        }
-
         /// <summary>OnMouseOver to each box under the mouse, OnMouseExit when the mouse leaves it.</summary>
         internal static void Mouse()
         {
@@ -226,7 +215,7 @@ namespace UnityEngine
             {
                 return;
             }
-            foreach (BoxCollider2D box in All<BoxCollider2D>())
+            foreach (BoxCollider2D box in Host.Components<BoxCollider2D>())
             {
                 Vector3 centre = box.transform.position;
                 Vector3 point = camera.ScreenToWorldPoint(new Vector3(Host.mousePosition.x, Host.mousePosition.y, centre.z - camera.transform.position.z));
@@ -234,11 +223,11 @@ namespace UnityEngine
                 if (over)
                 {
                     hovered.Add(box.gameObject);
-                    Tell(box.gameObject, "OnMouseOver");
+                    box.gameObject.Tell("OnMouseOver");
                 }
                 else if (hovered.Remove(box.gameObject))
                 {
-                    Tell(box.gameObject, "OnMouseExit");
+                    box.gameObject.Tell("OnMouseExit");
                 }
             }
         }
