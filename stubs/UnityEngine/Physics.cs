@@ -157,9 +157,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    now[(a, b)] = new Vector2(
-                        (MathF.Max(centreA.x - a.extent.x / 2, centreB.x - b.extent.x / 2) + MathF.Min(centreA.x + a.extent.x / 2, centreB.x + b.extent.x / 2)) / 2,
-                        (MathF.Max(centreA.y - a.extent.y / 2, centreB.y - b.extent.y / 2) + MathF.Min(centreA.y + a.extent.y / 2, centreB.y + b.extent.y / 2)) / 2);
+                    now[(a, b)] = new Vector2(Middle(centreA.x, a.extent.x, centreB.x, b.extent.x), Middle(centreA.y, a.extent.y, centreB.y, b.extent.y));
 
                     Vector2 away = overlapX < overlapY
                         ? new Vector2(centreA.x < centreB.x ? -overlapX : overlapX, 0)
@@ -179,6 +177,10 @@ namespace UnityEngine
             }
             touching = now;
         }
+
+        /// <summary>The middle of where two intervals, each a centre and a size, overlap.</summary>
+        static float Middle(float centreA, float sizeA, float centreB, float sizeB) =>
+            (MathF.Max(centreA - sizeA / 2, centreB - sizeB / 2) + MathF.Min(centreA + sizeA / 2, centreB + sizeB / 2)) / 2;
 
         /// <summary>Moves the body out by the offset; it loses its speed against that direction.</summary>
         static void Push(Rigidbody2D body, Vector2 offset)
