@@ -29,7 +29,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            GameObject clone = ((GameObject)(Object)original).Clone(null, true);
+            GameObject clone = ((GameObject)(Object)original).Clone(null);
             clone.name = original.name + "(Clone)";
             clone.transform.position = position;
             clone.transform.rotation = rotation;
@@ -87,9 +87,9 @@ namespace UnityEngine
 
         public static GameObject[] FindGameObjectsWithTag(string tag) => Host.objects.Where(o => o.tag == tag).ToArray();
 
-        internal GameObject Clone(Transform parent, bool inScene)
+        internal GameObject Clone(Transform parent)
         {
-            var clone = new GameObject(name, inScene) { tag = tag };
+            var clone = new GameObject(name) { tag = tag };
             clone.transform.SetParent(parent);
             clone.transform.localPosition = transform.localPosition;
             clone.transform.localRotation = transform.localRotation;
@@ -107,7 +107,7 @@ namespace UnityEngine
             }
             foreach (Transform child in transform.children)
             {
-                child.gameObject.Clone(clone.transform, inScene);
+                child.gameObject.Clone(clone.transform);
             }
             return clone;
         }
