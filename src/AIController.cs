@@ -84,6 +84,10 @@ public class AIController : MonoBehaviour
 
     void Update()
     {
+        if (!nearestEnemy)
+        {
+            nearestEnemy = NearestEnemy();
+        }
         playerMovement();
         // This runs after movement, so the pointer uses last frame's heading.
         enemyHeading = nearestEnemy.transform.position - transform.position;
