@@ -69,7 +69,7 @@ public class MusicController : MonoBehaviour
             source.Play();
             while (songTime > 0)
             {
-                songTime -= Time.deltaTime;
+                songTime -= Time.unscaledDeltaTime;
                 yield return new WaitForEndOfFrame();
             }
         }

@@ -66,7 +66,7 @@ namespace UnityEngine
 
         internal void Advance()
         {
-            playTime += Time.deltaTime * pitch;
+            playTime += Time.unscaledDeltaTime * pitch;
             playing &= playTime < clip?.length;
         }
 
