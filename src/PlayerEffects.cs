@@ -222,12 +222,12 @@ public class PlayerEffects: MonoBehaviour {
     /// Plays the clip from a new object at pos, which is destroyed once the clip length has passed.
     /// </summary>
     public static void PlayClipAtPoint(AudioClip clip, Vector2 pos, float volume) {
-        GameObject gameObject = new GameObject(clip.name);
-        gameObject.transform.position = pos;
-        AudioSource source = gameObject.AddComponent<AudioSource>();
+        GameObject soundObject = new GameObject(clip.name);
+        soundObject.transform.position = pos;
+        AudioSource source = soundObject.AddComponent<AudioSource>();
         source.volume = volume;
         source.clip = clip;
         source.Play();
-        Destroy(gameObject, clip.length);
+        Destroy(soundObject, clip.length);
     }
 }
