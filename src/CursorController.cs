@@ -15,7 +15,6 @@ public class CursorController : MonoBehaviour
     void Update()
     {
         // The depth is the camera's distance to z = 0, so the cursor lands on that plane.
-        Vector3 trans = cam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -cam.transform.position.z));
-        transform.position = trans;
+        transform.position = cam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -cam.transform.position.z));
     }
 }
